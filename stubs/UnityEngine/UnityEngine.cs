@@ -23,7 +23,7 @@ namespace UnityEngine
         internal List<Component> components = new List<Component>();
 
         public Transform transform;
-        public bool activeSelf = true;
+        public bool activeSelf { get; private set; } = true;
 
         public GameObject(string name, params Type[] components)
         {
