@@ -30,7 +30,7 @@ namespace DevelopEngine
                 System.IO.File.Delete(filePath);
             }
             // CreateNew throws if the file already exists, so the delete above must run first.
-            System.IO.FileStream fileStream = new System.IO.FileStream(filePath, System.IO.FileMode.CreateNew);
+            using System.IO.FileStream fileStream = new System.IO.FileStream(filePath, System.IO.FileMode.CreateNew);
             if (fileStream == null)
             {
                 return;
