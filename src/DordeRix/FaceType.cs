@@ -106,8 +106,8 @@ namespace DordeRix
             if (isDectectFace)
             {
                 CalibrationFaceDirection(mARBaseFace, faceRect);
-                bool flag = IsRectTransformOverlap(rectT_FaceCalibrationPoint_red, rectT_FaceCalibrationPoint_gray);
-                if (flag)
+                bool isOverlap = IsRectTransformOverlap(rectT_FaceCalibrationPoint_red, rectT_FaceCalibrationPoint_gray);
+                if (isOverlap)
                 {
                     if (showCalibrationUI)
                     {
@@ -306,13 +306,13 @@ namespace DordeRix
 
 
             //计算脸型得分的逻辑
-            float[] three = new float[3] { a, b, c };
+            float[] widths = new float[3] { a, b, c };
             // The first digit is the 1-based index of the widest of a, b and c. On a tie the loop
             // keeps overwriting, so the last widest wins: a = b = 120 > c gives "2".
-            for (int i = 0; i < three.Length; i++)
+            for (int i = 0; i < widths.Length; i++)
             {
-                float max = Mathf.Max(three);
-                if (three[i] == max)
+                float max = Mathf.Max(widths);
+                if (widths[i] == max)
                 {
                     score = (i + 1).ToString();
                 }
@@ -387,8 +387,8 @@ namespace DordeRix
 
             float angle = Vector3.Angle(nab, nac);
 
-            Vector3 c12321 = Vector3.Cross(nab, nac);
-            float chinAngle = angle * Mathf.Sign(Vector3.Dot(c12321, p2));
+            Vector3 cross = Vector3.Cross(nab, nac);
+            float chinAngle = angle * Mathf.Sign(Vector3.Dot(cross, p2));
 
 
             return chinAngle;
