@@ -191,17 +191,17 @@ namespace DordeRix
             }
 
             //  设置脸部校准UI 的位置
-            Vector3 screenPoint_gray = MonoSingleton<ARCameraManager>.Instance.arCameras[MonoSingleton<ARCameraManager>.Instance._CurrentClickCameraIndex].WorldToScreenPoint(faceCalibrationPoint.position);
+            Vector3 screenPoint_red = MonoSingleton<ARCameraManager>.Instance.arCameras[MonoSingleton<ARCameraManager>.Instance._CurrentClickCameraIndex].WorldToScreenPoint(faceCalibrationPoint.position);
             // z is cleared because the value is used as a screen-space UI position.
-            screenPoint_gray.z = 0;
+            screenPoint_red.z = 0;
             // The red guide follows the fixed calibration point, while the gray guide below
             // follows the tracked face.
-            RawImage_FaceCalibrationPoint_red.transform.position = screenPoint_gray;
+            RawImage_FaceCalibrationPoint_red.transform.position = screenPoint_red;
 
 
-            Vector3 screenPoint_red = MonoSingleton<ARCameraManager>.Instance.arCameras[MonoSingleton<ARCameraManager>.Instance._CurrentClickCameraIndex].WorldToScreenPoint(mARBaseFace.position);
-            screenPoint_red.z = 0;
-            RawImage_FaceCalibrationPoint_gray.transform.position = screenPoint_red;
+            Vector3 screenPoint_gray = MonoSingleton<ARCameraManager>.Instance.arCameras[MonoSingleton<ARCameraManager>.Instance._CurrentClickCameraIndex].WorldToScreenPoint(mARBaseFace.position);
+            screenPoint_gray.z = 0;
+            RawImage_FaceCalibrationPoint_gray.transform.position = screenPoint_gray;
 
             // Both guides get the same size, 3.2 times the face rectangle, so the overlap test
             // compares equal extents.
