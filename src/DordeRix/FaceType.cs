@@ -297,9 +297,9 @@ namespace DordeRix
             float b = Mathf.Abs(points[3].x - points[29].x);  //两边脸颊的宽度
             float c = Mathf.Abs(points[8].x - points[25].x);  //下巴的宽度
 
-            Vector2 v1 = new Vector2(points[16].x, points[16].y) - new Vector2(points[10].x, points[10].y);
-            Vector2 v2 = new Vector2(points[16].x, points[16].y) - new Vector2(points[22].x, points[22].y);
-            float chinAngle = Vector3.Angle((Vector3)v1, (Vector3)v2);
+            Vector2 v1 = points[16] - points[10];
+            Vector2 v2 = points[16] - points[22];
+            float chinAngle = Vector3.Angle(v1, v2);
 
             //-------------------ABC判断--END-----------//
 
@@ -382,8 +382,8 @@ namespace DordeRix
         {
             Vector3 p2 = new Vector3(v2.x, v2.y, 0f);
 
-            Vector3 nab = (Vector3)(v1 - v2);
-            Vector3 nac = (Vector3)(v3 - v1);
+            Vector3 nab = v1 - v2;
+            Vector3 nac = v3 - v1;
 
             float angle = Vector3.Angle(nab, nac);
 
